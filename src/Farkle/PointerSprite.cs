@@ -1,0 +1,69 @@
+using System;
+using System.Drawing;
+
+namespace ObleVia.Farkle
+{
+	public class PointerSprite : ImageSprite
+	{
+		public Point destPoint;
+		public float velX;
+		public float velY;
+		public float screenFps;
+		public int startTicks;
+		public Point startPoint;
+
+		public float timeToDest = 0.5f;	// 1/2 second
+
+		public PointerSprite() : base()
+		{
+			this.Image = new EgImage(FarkleTheme.Current.GetImage("Pointer"), Color.FromArgb(255,0,255));
+		}
+
+		public override void Update(int ticks)
+		{
+			// if we arrived, there is nothing to do
+			if (destPoint.X == this.X && destPoint.Y == this.Y)
+			{
+				return;
+			}
+
+			// if it's the first tick we're moving, set the start ticks
+			if (startTicks == -1)
+			{
+				startTicks = ticks;
+			}
+
+			// With screenFps 20 and timeToDest 0.5 the divisor is 10. velX is then a tenth of the
+			// distance, and the pointer reaches destPoint after 100 ms of ticks.
+			this.X = (int)(startPoint.X + velX * ((float)(ticks - startTicks) / (screenFps * timeToDest)));
+			this.Y = (int)(startPoint.Y + velY * ((float)(ticks - startTicks) / (screenFps * timeToDest)));
+			
+			// check if the sign is the same, and snap to center if it is, we overshot
+			if (Math.Sign(X - destPoint.X) == Math.Sign(velX))
+			{
+				// A zero velocity also snaps, which leaves an axis already at its target
+				// unchanged.
+				X = destPoint.X;
+			}
+			if (Math.Sign(Y - destPoint.Y) == Math.Sign(velY))
+			{
+				Y = destPoint.Y;
+			}
+		}
+
+		// tell this sprite to move smoothly from wherever it is to a new point
+		public void SetDestPoint(Point destPoint)
+		{
+			// screenFps must be set before this call, because the velocities are computed from it
+			// here.
+			this.destPoint = destPoint;
+			this.startPoint.X = this.X;
+			this.startPoint.Y = this.Y;
+			this.velX = (float)(destPoint.X - X) / (screenFps * timeToDest);
+			this.velY = (float)(destPoint.Y - Y) / (screenFps * timeToDest);
+
+			// reset the start ticks so the movement starts from the next update
+			startTicks = -1;
+		}
+	}
+}
