@@ -278,10 +278,9 @@ namespace ObleVia
 		/// </returns>
 		public static String GetAssemblyPath( Assembly a )
 		{
-			// CodeBase is a URI-style string, so the returned folder keeps that form rather than a
-			// plain file system path.
+			// CodeBase is a URI-style string; its local path gives a plain file system folder.
 			AssemblyName name = a.GetName();
-			String codebase = name.CodeBase;
+			String codebase = new Uri( name.CodeBase ).LocalPath;
 			return Path.GetDirectoryName( codebase );
 		}
 

@@ -439,6 +439,7 @@ namespace ObleVia.Farkle
                break;
 
             case FarkleGameEvents.HintChanged:
+               this.hintSprite.Text = this.engine.PlayerHint;
                break;
 
             default:
