@@ -320,6 +320,7 @@ namespace ObleVia
 		/// Field order and types follow the native process-information layout that CreateProcess
 		/// fills in.
 		/// </summary>
+		[StructLayout( LayoutKind.Sequential )]
 		private class ProcessInfo
 		{
 				IntPtr hProcess;
