@@ -204,7 +204,7 @@ public class GameTests : IDisposable
 
 		Harness.FramesUntil(card, () => engine.PlayerTurns(0) == 1);
 		Assert.Equal(1, engine.CurrentPlayer);
-		Assert.Single(events.Where(e => e == FarkleGameEvents.DicePassed));
+		Assert.Single(events, e => e == FarkleGameEvents.DicePassed);
 	}
 
 	[Fact]
