@@ -165,6 +165,7 @@ public class GameTests : IDisposable
 		{
 			Harness.Key(card, Keys.Left);
 		}
+		Assert.Equal(7, highlight());
 		Harness.Key(card, Keys.Return);
 		Assert.Equal(1, engine.CurrentPlayer);
 	}
