@@ -232,9 +232,6 @@ namespace ObleVia.Farkle {
 						case "learningMode":
 							this.learningMode = Boolean.Parse(xmlNode.Attributes["value"].Value);
 							break;
-						case "showFrameRate":
-							this.showFrameRate = Boolean.Parse(xmlNode.Attributes["value"].Value);
-							break;
 					}
 				} else if (xmlNode.Name == "Player") {
 					byte playerNumber = Byte.Parse(xmlNode.Attributes["number"].Value);
@@ -308,7 +305,6 @@ namespace ObleVia.Farkle {
 			sb.Append("<Option name=\"mustRollOnSixHeld\" value=\"" + this.mustRollOnSixHeld + "\" />");
 			sb.Append("<Option name=\"randomStartingPlayer\" value=\"" + this.randomStartingPlayer + "\" />");
 			sb.Append("<Option name=\"computerSpeed\" value=\"" + this.computerSpeed.ToString() + "\" />");
-			sb.Append("<Option name=\"showFrameRate\" value=\"" + this.showFrameRate + "\" />");
 			sb.Append("</Options>");
 
 			// With an empty key the element is omitted, so on reload registrationKey keeps its ""

@@ -34,6 +34,10 @@ public class OptionsTests
 			ClickOk(f);
 		}));
 
+		// The menu screen now shows its frame rate.
+		Harness.Frames(menu, 2);
+		Assert.StartsWith("FPS:", Harness.Field<FpsSprite>(menu, "fpsSprite").Text);
+
 		Configuration config = Configuration.Current;
 		string settings = File.ReadAllText(Path.Combine(Utility.GetAssemblyPath(typeof(Configuration).Assembly), "settings.xml"));
 		Assert.Contains("playerName=\"Alice\"", settings);
@@ -44,11 +48,6 @@ public class OptionsTests
 		Assert.False(config.players[3].Enabled);
 		Assert.Equal(10000, config.playToScore);
 		Assert.Equal(500, config.breakInScore);
-		Assert.True(config.showFrameRate);
-
-		// The menu screen now shows its frame rate.
-		Harness.Frames(menu, 2);
-		Assert.StartsWith("FPS:", Harness.Field<FpsSprite>(menu, "fpsSprite").Text);
 	}
 
 	[Fact]
