@@ -78,6 +78,14 @@ public class GameTests : IDisposable
 		return Dice.FirstOrDefault(d => d.Die.CanHold && !d.Die.Held);
 	}
 
+	/// <summary>
+	/// A die that can be held and scores on its own, a 1 or a 5: one die of a set does not.
+	/// </summary>
+	DieSprite ScoresAlone()
+	{
+		return Dice.FirstOrDefault(d => d.Die.CanHold && !d.Die.Held && (d.Die.Value == 1 || d.Die.Value == 5));
+	}
+
 	[Fact]
 	public void PlayStartsAGameWithTheFirstRollAndTheBreakInHint()
 	{
@@ -99,7 +107,7 @@ public class GameTests : IDisposable
 	{
 		Configuration.Current.breakInScore = 0;
 		Play();
-		StartTurnWhere(() => Dice.Any(d => !d.Die.CanHold));
+		StartTurnWhere(() => Dice.Any(d => !d.Die.CanHold) && ScoresAlone() != null);
 
 		DieSprite wrong = Dice.First(d => !d.Die.CanHold);
 		Harness.Click(card, wrong);
@@ -107,7 +115,7 @@ public class GameTests : IDisposable
 		Assert.False(wrong.Die.Held);
 		Assert.False(Button("rollSprite").Enabled);
 
-		DieSprite held = Holdable();
+		DieSprite held = ScoresAlone();
 		byte heldValue = held.Die.Value;
 		Harness.Click(card, held);
 		Assert.True(held.Die.Held);
@@ -120,8 +128,8 @@ public class GameTests : IDisposable
 		Assert.Equal(heldValue, held.Die.Value);
 		Assert.All(Dice.Where(d => !d.Die.Held), d => Assert.Equal("ROLLINGWAIT", d.State));
 
-		StartTurnWhere(() => true);
-		held = Holdable();
+		StartTurnWhere(() => ScoresAlone() != null);
+		held = ScoresAlone();
 		Harness.Click(card, held);
 		int turnScore = engine.TurnScore();
 		Assert.True(Button("passSprite").Enabled);
