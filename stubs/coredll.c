@@ -1,7 +1,8 @@
 /*
  * Stand-in for the device's system library coredll.dll, which this host does not have.
  * It holds only the entry points that the program's jobs reach; the build compiles it into
- * libcoredll.so and libCoreDll.so beside the program, the names Mono looks for.
+ * libcoredll.so beside the program, and src/App.config maps both names the code imports
+ * (coredll.dll, CoreDll.dll) to that one library.
  * There is no sound device, no device program and no device registry here: each call says
  * on stderr what it was asked to do and answers as the device would on success, or, for the
  * registry, that the key is not there.
