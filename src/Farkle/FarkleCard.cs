@@ -645,15 +645,16 @@ namespace ObleVia.Farkle
 
       /// <summary>
       /// The sprite must be cleared before Pass, because Pass raises DicePassed synchronously and
-      /// rendering checks this field for null.
+      /// rendering checks this field for null. Input is turned back on before Pass, so that
+      /// DicePassed can turn it off again for a computer player.
       /// </summary>
       private void PostFarkleHandler(object arg)
       {
          this.farkledSprite.Dispose();
          this.farkledSprite = null;
 
-         this.engine.Pass();
          PlayerInput.Current.Enabled = true;
+         this.engine.Pass();
       }
 
       /// <summary>

@@ -199,7 +199,8 @@ public class GameTests : IDisposable
 		Assert.Equal(1, engine.CurrentPlayer);
 		Assert.Equal(0, engine.PlayerScore(0));
 		Assert.Equal(1, engine.PlayerTurns(0));
-		Assert.True(PlayerInput.Current.Enabled);
+		// The dice went to the computer, so the human cannot hold them for it.
+		Assert.False(PlayerInput.Current.Enabled);
 	}
 
 	[Theory]
