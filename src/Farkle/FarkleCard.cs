@@ -472,11 +472,11 @@ namespace ObleVia.Farkle
          {
             if ( engine.PlayerScore(i) > engine.PlayerScore(winnerIndex) )
             {
+               // The leader so far becomes the runner-up.
+               runnerUp = engine.PlayerScore(winnerIndex);
                winnerIndex = i;
             }
-
-            if ( engine.PlayerScore(i) < engine.PlayerScore(winnerIndex)
-               && engine.PlayerScore(i) > runnerUp )
+            else if ( engine.PlayerScore(i) > runnerUp )
             {
                runnerUp = engine.PlayerScore(i);
             }
