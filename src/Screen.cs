@@ -28,9 +28,12 @@ namespace ObleVia
 
 		public virtual void Dispose()
 		{
-			// The off-screen Graphics and Bitmap are only dropped here, not disposed.
 			if ( onScreenGx != null )
 				onScreenGx.Dispose();
+			if ( offScreenGx != null )
+				offScreenGx.Dispose();
+			if ( offScreenBmp != null )
+				offScreenBmp.Dispose();
 
 			this.onScreenGx = null;
 			this.offScreenGx = null;

@@ -41,9 +41,9 @@ namespace ObleVia
 				InvokeTimerNotification();
 
 				// determine elapsed time, and sleep the remaining time before the next frame.
-				int remaining = Math.Abs(frameStart + (1000 / fps) - SystemTimer.TickCount);
-				// Math.Abs keeps the argument non-negative for Thread.Sleep. At 20 fps the frame
-				// budget is 1000 / 20 = 50 ms.
+				int remaining = Math.Max(0, frameStart + (1000 / fps) - SystemTimer.TickCount);
+				// A frame that overran its budget sleeps not at all. At 20 fps the frame budget is
+				// 1000 / 20 = 50 ms.
 				System.Threading.Thread.Sleep(remaining);
 			}
 		}

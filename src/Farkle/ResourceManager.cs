@@ -19,7 +19,7 @@ namespace ObleVia.Farkle
 
 		public virtual void Dispose()
 		{
-			foreach (object obj in this)
+			foreach (object obj in this.Values)
 			{
 				IDisposable i = obj as IDisposable;
 				if (i != null)
@@ -122,6 +122,7 @@ namespace ObleVia.Farkle
 			Stream s = a.GetManifestResourceStream(resourceName);
 			byte[] buf = (byte[])new byte[s.Length];
 			s.Read(buf, 0, (int)s.Length);
+			s.Close();
 			this.Add(name, buf);
 		}
 
