@@ -23,7 +23,11 @@ namespace ObleVia {
 			TransparentColor = transparentColor;
 		}
 
+		/// <summary>
+		/// Releases the colour-key attributes; the image itself belongs to the caller.
+		/// </summary>
 		public void Dispose() {
+			TransparentColor = Color.Empty;
 		}
 
 		public void Render(Graphics gx, int x, int y) {
@@ -46,6 +50,10 @@ namespace ObleVia {
 
 		public Color TransparentColor {
 			set {
+				// The attributes of an earlier key are released before they are replaced.
+				if (imgAttr != null) {
+					imgAttr.Dispose();
+				}
 				// Color.Empty switches the key off, so Render falls back to the plain DrawImage
 				// overload.
 				if (value == Color.Empty) {

@@ -1098,6 +1098,7 @@ namespace ObleVia.Farkle
             {
                highlightNewGameImage = new EgImage(FarkleTheme.Current.GetImage("HighlightButton"), Color.FromArgb(255, 0, 255));
                highlightNewGameImage.Render(gx, FarkleTheme.Current.GetPoint("HighlightNewGameButtonPos").X, FarkleTheme.Current.GetPoint("HighlightNewGameButtonPos").Y);
+               highlightNewGameImage.Dispose();
             }
          }
 
@@ -1142,16 +1143,19 @@ namespace ObleVia.Farkle
             {
                highlightSlotImage = new EgImage(FarkleTheme.Current.GetImage("HighlightSlot"), Color.FromArgb(255, 0, 255));
                highlightSlotImage.Render(gx, FarkleTheme.Current.GetPoint(string.Format("HighlightSlotPos.{0}", (byte)this.inputHighlightIndex)).X, FarkleTheme.Current.GetPoint(string.Format("HighlightSlotPos.{0}", (byte)this.inputHighlightIndex)).Y);
+               highlightSlotImage.Dispose();
             }
             else if ( this.inputHighlightIndex == 6 )
             {
                highlightButtonImage = new EgImage(FarkleTheme.Current.GetImage("HighlightButton"), Color.FromArgb(255, 0, 255));
                highlightButtonImage.Render(gx, FarkleTheme.Current.GetPoint("HighlightRollButtonPos").X, FarkleTheme.Current.GetPoint("HighlightRollButtonPos").Y);
+               highlightButtonImage.Dispose();
             }
             else if ( this.inputHighlightIndex == 7 )
             {
                highlightButtonImage = new EgImage(FarkleTheme.Current.GetImage("HighlightButton"), Color.FromArgb(255, 0, 255));
                highlightButtonImage.Render(gx, FarkleTheme.Current.GetPoint("HighlightPassButtonPos").X, FarkleTheme.Current.GetPoint("HighlightPassButtonPos").Y);
+               highlightButtonImage.Dispose();
             }
          }
 

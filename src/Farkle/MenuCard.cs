@@ -219,8 +219,8 @@ namespace ObleVia.Farkle
 			// Render highlight around input item?
 			if(showingInputHighlight)
 			{
-				// A new image is built on every frame the highlight shows; magenta is the
-				// transparent key colour.
+				// A new image is built, and released, on every frame the highlight shows; magenta
+				// is the transparent key colour.
 				EgImage highlight = new EgImage(FarkleTheme.Current.GetImage("HighlightButton"), Color.FromArgb(255, 0, 255));
 
 				if(highlightPlayButton)
@@ -231,6 +231,7 @@ namespace ObleVia.Farkle
 				{
 					highlight.Render(gx, FarkleTheme.Current.GetPoint("Menu.HighlightHelpButtonPos").X, FarkleTheme.Current.GetPoint("Menu.HighlightHelpButtonPos").Y);
 				}
+				highlight.Dispose();
 			}
 
 			foreach(DieSprite die in dieSprites)
