@@ -57,7 +57,7 @@ namespace ObleVia
 			// Draw text
 			// store clip
 			Region oldClip = gx.Clip;
-			gx.Clip = new Region(dimensions);
+			gx.SetClip(dimensions);
 			gx.DrawString(text, font, brush, (float)(dimensions.X - currentOffset), (float)dimensions.Y);
 			// restore clip
 			if(oldClip.IsInfinite(gx))
@@ -68,6 +68,7 @@ namespace ObleVia
 			{
 				gx.Clip = oldClip;
 			}
+			oldClip.Dispose();
 		}
 	}
 }

@@ -42,7 +42,9 @@ namespace ObleVia
 			// GetCallingAssembly is used so the resource name is looked up in the caller's
 			// assembly, not this one.
 			Assembly a = Assembly.GetCallingAssembly();
-			LoadRawData( a.GetManifestResourceStream( resourceName ) );
+			Stream s = a.GetManifestResourceStream( resourceName );
+			LoadRawData( s );
+			s.Close();
 		}
 
 

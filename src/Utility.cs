@@ -153,7 +153,7 @@ namespace ObleVia
 				// The caller's clip is saved here so it can be put back after drawing; the new
 				// region covers only dest.
 				oldClip = gx.Clip;
-				gx.Clip = new Region( dest );
+				gx.SetClip( dest );
 			}
 
 			gx.DrawString( text, font, foreground, p.X, p.Y );
@@ -166,6 +166,7 @@ namespace ObleVia
 					gx.ResetClip();
 				else
 					gx.Clip = oldClip;
+				oldClip.Dispose();
 			}
 		}
 
@@ -256,12 +257,13 @@ namespace ObleVia
 		/// </param>
 		public static void ShuffleArray( Array arrayToShuffle )
 		{
-			// Each pass swaps two randomly chosen slots, one swap per element; the two indexes may
-			// be equal, making that pass a no-op. An empty array is left unchanged.
+			// Each pass swaps slot i with a randomly chosen slot from i to the end, so every order
+			// is equally likely; the two indexes may be equal, making that pass a no-op. An empty
+			// array is left unchanged.
 			for ( int i = 0; i < arrayToShuffle.Length; i++ )
 			{
-				int index1 = Utility.Random.Next( arrayToShuffle.Length );
-				int index2 = Utility.Random.Next( arrayToShuffle.Length );
+				int index1 = i;
+				int index2 = Utility.Random.Next( i, arrayToShuffle.Length );
 				Object tempObject = arrayToShuffle.GetValue( index1 );
 				arrayToShuffle.SetValue( arrayToShuffle.GetValue( index2 ), index1 );
 				arrayToShuffle.SetValue( tempObject, index2 );

@@ -118,8 +118,9 @@ namespace ObleVia.Farkle {
 			// The bitmap takes the image's own size. The picture box is 200x152 at (20,-32), so
 			// part of the image can sit above the visible area.
 			farkledBmp = new Bitmap(image.Width, image.Height);
-			using (Graphics g = Graphics.FromImage(farkledBmp)) {
-				g.FillRectangle(new SolidBrush(BackColor), 0, 0, image.Width, image.Height);
+			using (Graphics g = Graphics.FromImage(farkledBmp))
+			using (SolidBrush backBrush = new SolidBrush(BackColor)) {
+				g.FillRectangle(backBrush, 0, 0, image.Width, image.Height);
 				image.Render(g, 0, 0);
 			}
 			// farkledBmp belongs to this form and is freed in Dispose, not by the picture box.

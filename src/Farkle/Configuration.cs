@@ -107,16 +107,10 @@ namespace ObleVia.Farkle {
 			this.learningMode = false;
 			for (int i = 0; i < this.players.Length; i++) {
 				this.players[i].PlayerName = "Player " + (i + 1);
-				// Only the first two slots are forced on. Slots 3 and 4 keep their current Enabled
-				// value, which is false on a fresh instance.
-				if (i < 2) {
-					this.players[i].Enabled = true;
-				}
-				// Slot 1 keeps its current type, which is Human on a fresh instance because that
-				// is the enum default.
-				if (i > 0) {
-					this.players[i].PlayerType = PlayerTypes.Computer;
-				}
+				// The first two slots are on, slots 3 and 4 off.
+				this.players[i].Enabled = (i < 2);
+				// Slot 1 is the Human, the others are Computer.
+				this.players[i].PlayerType = (i > 0) ? PlayerTypes.Computer : PlayerTypes.Human;
 			}
 			this.randomStartingPlayer = true;
 			this.computerSpeed = 500;

@@ -125,6 +125,7 @@ namespace ObleVia.Farkle
 			// With no resolver, the XML cannot pull in external entities or documents.
 			doc.XmlResolver = null;
 			doc.Load( themeStream );
+			themeStream.Close();
 
 			// Images
 			XmlNodeList nl = doc.GetElementsByTagName( "image" );
@@ -173,6 +174,7 @@ namespace ObleVia.Farkle
 							              new Rectangle( 0, 0, bmpRes.Width, bmpRes.Height ),
 							              0, 0, bmp.Width, bmp.Height, GraphicsUnit.Pixel, ia );
 
+							ia.Dispose();
 							gx.Dispose();
 							bmp.Dispose();
 

@@ -312,6 +312,7 @@ namespace ObleVia.Farkle
 		{
 			AboutForm aboutForm = new AboutForm();
 			aboutForm.ShowDialog();
+			aboutForm.Dispose();
 		}
 
 		#region Screen Drawing

@@ -33,10 +33,10 @@ namespace ObleVia.Farkle
 				startTicks = ticks;
 			}
 
-			// With screenFps 20 and timeToDest 0.5 the divisor is 10. velX is then a tenth of the
-			// distance, and the pointer reaches destPoint after 100 ms of ticks.
-			this.X = (int)(startPoint.X + velX * ((float)(ticks - startTicks) / (screenFps * timeToDest)));
-			this.Y = (int)(startPoint.Y + velY * ((float)(ticks - startTicks) / (screenFps * timeToDest)));
+			// velX is the move per frame: with screenFps 20 and timeToDest 0.5 it is a tenth of the
+			// distance, and the ten frames of 500 ms of ticks bring the pointer to destPoint.
+			this.X = (int)(startPoint.X + velX * ((float)(ticks - startTicks) * screenFps / 1000));
+			this.Y = (int)(startPoint.Y + velY * ((float)(ticks - startTicks) * screenFps / 1000));
 			
 			// check if the sign is the same, and snap to center if it is, we overshot
 			if (Math.Sign(X - destPoint.X) == Math.Sign(velX))
