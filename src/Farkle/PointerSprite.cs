@@ -33,8 +33,8 @@ namespace ObleVia.Farkle
 				startTicks = ticks;
 			}
 
-			// velX is the move per frame: with screenFps 20 and timeToDest 0.5 it is a tenth of the
-			// distance, and the ten frames of 500 ms of ticks bring the pointer to destPoint.
+			// velX is the move per frame, a tenth of the distance with screenFps 20 and timeToDest
+			// 0.5; 500 ms of ticks are ten frames, which bring the pointer to destPoint.
 			this.X = (int)(startPoint.X + velX * ((float)(ticks - startTicks) * screenFps / 1000));
 			this.Y = (int)(startPoint.Y + velY * ((float)(ticks - startTicks) * screenFps / 1000));
 			
