@@ -194,7 +194,7 @@ namespace ObleVia.Farkle
 
 		private void MainForm_Load(object sender, System.EventArgs e)
 		{
-			// STEP 1: Initialize input routing
+			// Initialize input routing
 			PlayerInput input = PlayerInput.Current;
 			// Input must be bound to this form before handlers are attached. The handlers below
 			// forward to whichever card is current, so they survive card replacement on resize.
@@ -205,16 +205,16 @@ namespace ObleVia.Farkle
 			input.KeyDown += new KeyEventHandler(HandleKeyDown);
 			input.KeyUp += new KeyEventHandler(HandleKeyUp);
 
-			// STEP 1: Start the game system
+			// Start the game system
 			gameCard = new MenuCard();
 
-			// STEP 2: Initialize and start
+			// Initialize and start
 			gameCard.Initialize(this);
 			// The card is initialized and run before the trial notice appears, so the game screen
 			// is live behind the message box.
 			gameCard.Run();
 
-			// STEP 3: Startup warning...
+			// Startup warning...
 			if (!Configuration.Current.registered)
 			{
 				// This shows on every start while Configuration.Current.registered is false.
@@ -418,10 +418,10 @@ namespace ObleVia.Farkle
 
 		private void MainForm_Resize(object sender, EventArgs e)
 		{
-			// STEP 1: Refresh the screen info
+			// Refresh the screen info
 			FarkleScreenInfo.Refresh();
 
-			// STEP 2: Make sure we actually need to do this...
+			// Make sure we actually need to do this...
 			if (FarkleScreenInfo.screenType == FarkleTheme.Current.SavedScreenType)
 			{
 				this.Invalidate();
@@ -432,10 +432,10 @@ namespace ObleVia.Farkle
 			bool inGame = false;
 			if (this.gameCard != null)
 			{
-				// STEP 3a: Check the header
+				// Note whether a game is under way
 				inGame = (gameCard as MenuCard).InGame;
 
-				// STEP 3b: Kill the lower subsystem
+				// Kill the lower subsystem
 				gameCard.Pause();
 				(gameCard as MenuCard).Abort();
 				// The order is pause, abort, then dispose. The old card must be fully stopped
@@ -443,13 +443,13 @@ namespace ObleVia.Farkle
 				gameCard.Dispose();
 			}
 					
-			// STEP 4: Handle screen change
+			// Handle screen change
 			FarkleTheme.Current.HandleScreenChange();
 					
-			// STEP 5: Start the game system
+			// Start the game system
 			gameCard = new MenuCard();
 
-			// STEP 6: Initialize and start
+			// Initialize and start
 			gameCard.Initialize(this);
 			// The new card is always a fresh MenuCard, so any game in progress is lost. The
 			// message below tells the player why.
