@@ -28,7 +28,7 @@ namespace ObleVia
 			if(ticks - startTick > 1000)
 			{
 				// For example, 31 frames over 1033 ms gives 30.01.
-				Text = String.Format("FPS: {0:00.00}", (float) frameNum * 1000.0 / (float) (ticks - startTick));
+				Text = String.Format("FPS: {0:00.00}", frameNum * 1000.0 / (ticks - startTick));
 				startTick = ticks;
 				frameNum = 0;
 			}

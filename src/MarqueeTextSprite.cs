@@ -58,7 +58,7 @@ namespace ObleVia
 			// store clip
 			Region oldClip = gx.Clip;
 			gx.SetClip(dimensions);
-			gx.DrawString(text, font, brush, (float)(dimensions.X - currentOffset), (float)dimensions.Y);
+			gx.DrawString(text, font, brush, dimensions.X - currentOffset, dimensions.Y);
 			// restore clip
 			if(oldClip.IsInfinite(gx))
 			{

@@ -344,7 +344,7 @@ namespace ObleVia.Farkle
             case FarkleGameEvents.DicePassed:
                // For a computer player, the menus and buttons stay disabled for the whole turn.
                // UpdateButtonStates leaves them alone while a computer is playing.
-               if ( Configuration.Current.players[(int)this.engine.CurrentPlayer].PlayerType == Configuration.PlayerTypes.Computer )
+               if ( Configuration.Current.players[this.engine.CurrentPlayer].PlayerType == Configuration.PlayerTypes.Computer )
                {
                   this.DisablePlayerInput();
                }
@@ -352,7 +352,7 @@ namespace ObleVia.Farkle
                {
                   this.EnablePlayerInput();
                }
-               this.playerNameSprite.Text = Configuration.Current.players[(int)this.engine.CurrentPlayer].PlayerName;
+               this.playerNameSprite.Text = Configuration.Current.players[this.engine.CurrentPlayer].PlayerName;
                this.playerNameSprite.Flash(3, 250);
 
                this.RefreshBackground();
@@ -390,7 +390,7 @@ namespace ObleVia.Farkle
                   }
                }
 
-               string text = Configuration.Current.players[(int)winnerIndex].PlayerName + " wins!";
+               string text = Configuration.Current.players[winnerIndex].PlayerName + " wins!";
                this.winnerSprite = new WinnerSprite(
                   text
                   , FarkleTheme.Current.GetFont("BOLD")
@@ -483,14 +483,14 @@ namespace ObleVia.Farkle
          }
 
          // don't count computer games
-         if ( Configuration.Current.players[(int)winnerIndex].PlayerType == Configuration.PlayerTypes.Computer )
+         if ( Configuration.Current.players[winnerIndex].PlayerType == Configuration.PlayerTypes.Computer )
          {
             return;
          }
 
          bool wonRecord = false;
          ArrayList messages = new ArrayList();
-         string playerName = Configuration.Current.players[(int)winnerIndex].PlayerName;
+         string playerName = Configuration.Current.players[winnerIndex].PlayerName;
          int score = this.engine.PlayerScore(winnerIndex);
          // Example: a winner with 5200 and a runner-up with 4100 gives a margin of 1100.
          int margin = score - runnerUp;
@@ -801,8 +801,7 @@ namespace ObleVia.Farkle
          // fill the background
          gx.FillRectangle(backgroundColor, new Rectangle(0, 0, this.screen.Size.Width, this.screen.Size.Height));
 
-         System.Drawing.Bitmap    scoreTableBmp = FarkleTheme.Current.GetImage("Background") as System.Drawing.Bitmap;
-         gx.DrawImage(scoreTableBmp, 0, 0);
+         gx.DrawImage(FarkleTheme.Current.GetImage("Background"), 0, 0);
 
          // Player header                                       
          Utility.DrawString(gx
@@ -835,7 +834,7 @@ namespace ObleVia.Farkle
          for ( byte i = 0; i < this.engine.NumPlayers; i++ )
          {
             Utility.DrawString(gx
-               , Configuration.Current.players[(int)i].PlayerName
+               , Configuration.Current.players[i].PlayerName
                , scoreFont
                , blackBrush
                , null
@@ -845,7 +844,7 @@ namespace ObleVia.Farkle
                , true);
 
             drawPoint = FarkleTheme.Current.GetPoint(string.Format("PlayerIcon.{0}", i));
-            if ( Configuration.Current.players[(int)i].PlayerType == Configuration.PlayerTypes.Human )
+            if ( Configuration.Current.players[i].PlayerType == Configuration.PlayerTypes.Human )
             {
                humanIcon.Render(gx, drawPoint.X, drawPoint.Y);
             }
@@ -921,7 +920,7 @@ namespace ObleVia.Farkle
       /// </summary>
       protected void UpdateButtonStates()
       {
-         if ( Configuration.Current.players[(int)this.engine.CurrentPlayer].PlayerType
+         if ( Configuration.Current.players[this.engine.CurrentPlayer].PlayerType
             == Configuration.PlayerTypes.Computer )
          {
             return;
@@ -1011,7 +1010,7 @@ namespace ObleVia.Farkle
       {
          // see if we're waiting on a computer player
          if ( this.waitingOnComputerPlayer == true &&
-            Configuration.Current.players[(int)this.engine.CurrentPlayer].PlayerType == Configuration.PlayerTypes.Computer )
+            Configuration.Current.players[this.engine.CurrentPlayer].PlayerType == Configuration.PlayerTypes.Computer )
          {
             // this is a computer player, so let's deal with it
             if ( this.computerStartTicks == -1 )
@@ -1108,7 +1107,7 @@ namespace ObleVia.Farkle
          }
          hintSprite.Render(gx);
 
-         bool computer = (Configuration.Current.players[(int)this.engine.CurrentPlayer].PlayerType == Configuration.PlayerTypes.Computer);
+         bool computer = (Configuration.Current.players[this.engine.CurrentPlayer].PlayerType == Configuration.PlayerTypes.Computer);
 
          if ( computer == true )
          {
@@ -1142,7 +1141,7 @@ namespace ObleVia.Farkle
             if ( this.inputHighlightIndex >= 0 && this.inputHighlightIndex <= 5 )
             {
                highlightSlotImage = new EgImage(FarkleTheme.Current.GetImage("HighlightSlot"), Color.FromArgb(255, 0, 255));
-               highlightSlotImage.Render(gx, FarkleTheme.Current.GetPoint(string.Format("HighlightSlotPos.{0}", (byte)this.inputHighlightIndex)).X, FarkleTheme.Current.GetPoint(string.Format("HighlightSlotPos.{0}", (byte)this.inputHighlightIndex)).Y);
+               highlightSlotImage.Render(gx, FarkleTheme.Current.GetPoint(string.Format("HighlightSlotPos.{0}", this.inputHighlightIndex)).X, FarkleTheme.Current.GetPoint(string.Format("HighlightSlotPos.{0}", this.inputHighlightIndex)).Y);
                highlightSlotImage.Dispose();
             }
             else if ( this.inputHighlightIndex == 6 )
@@ -1187,8 +1186,7 @@ namespace ObleVia.Farkle
 
          if ( this.farkledSprite != null )
          {
-            FarkledSprite sprite = this.farkledSprite as FarkledSprite;
-            sprite.Render(gx);
+            this.farkledSprite.Render(gx);
          }
       }
       #endregion

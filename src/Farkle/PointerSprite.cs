@@ -35,8 +35,8 @@ namespace ObleVia.Farkle
 
 			// velX is the move per frame, a tenth of the distance with screenFps 20 and timeToDest
 			// 0.5; 500 ms of ticks are ten frames, which bring the pointer to destPoint.
-			this.X = (int)(startPoint.X + velX * ((float)(ticks - startTicks) * screenFps / 1000));
-			this.Y = (int)(startPoint.Y + velY * ((float)(ticks - startTicks) * screenFps / 1000));
+			this.X = (int)(startPoint.X + velX * ((ticks - startTicks) * screenFps / 1000));
+			this.Y = (int)(startPoint.Y + velY * ((ticks - startTicks) * screenFps / 1000));
 			
 			// check if the sign is the same, and snap to center if it is, we overshot
 			if (Math.Sign(X - destPoint.X) == Math.Sign(velX))
@@ -59,8 +59,8 @@ namespace ObleVia.Farkle
 			this.destPoint = destPoint;
 			this.startPoint.X = this.X;
 			this.startPoint.Y = this.Y;
-			this.velX = (float)(destPoint.X - X) / (screenFps * timeToDest);
-			this.velY = (float)(destPoint.Y - Y) / (screenFps * timeToDest);
+			this.velX = (destPoint.X - X) / (screenFps * timeToDest);
+			this.velY = (destPoint.Y - Y) / (screenFps * timeToDest);
 
 			// reset the start ticks so the movement starts from the next update
 			startTicks = -1;

@@ -120,7 +120,7 @@ namespace ObleVia.Farkle
 			// Each name can be added once, because Hashtable.Add throws ArgumentException on a
 			// duplicate key.
 			Stream s = a.GetManifestResourceStream(resourceName);
-			byte[] buf = (byte[])new byte[s.Length];
+			byte[] buf = new byte[s.Length];
 			s.Read(buf, 0, (int)s.Length);
 			s.Close();
 			this.Add(name, buf);
