@@ -262,11 +262,10 @@ namespace ObleVia
 			// array is left unchanged.
 			for ( int i = 0; i < arrayToShuffle.Length; i++ )
 			{
-				int index1 = i;
-				int index2 = Utility.Random.Next( i, arrayToShuffle.Length );
-				Object tempObject = arrayToShuffle.GetValue( index1 );
-				arrayToShuffle.SetValue( arrayToShuffle.GetValue( index2 ), index1 );
-				arrayToShuffle.SetValue( tempObject, index2 );
+				int swapIndex = Utility.Random.Next( i, arrayToShuffle.Length );
+				Object tempObject = arrayToShuffle.GetValue( i );
+				arrayToShuffle.SetValue( arrayToShuffle.GetValue( swapIndex ), i );
+				arrayToShuffle.SetValue( tempObject, swapIndex );
 			}
 		}
 

@@ -106,9 +106,6 @@ namespace ObleVia.Farkle {
 		/// Receive the Load event, updating the About Text.
 		/// </summary>
 		private void AboutForm_Load(object sender, System.EventArgs e) {
-			System.Reflection.Assembly farkleAssembly = System.Reflection.Assembly.GetExecutingAssembly();
-			System.Reflection.AssemblyName farkleAssemblyName = farkleAssembly.GetName();
-
 			this.textBox1.Text = "Farkle, Version " + Configuration.Current.versionString + "\r\n" + "\r\n" + "Copyright (c) 2006-2009, " +
 				"Sample Studio." + "\r\n" + "All rights reserved." + "\r\n" + "\r\n" + "http://www.samplestudio.example/";
 

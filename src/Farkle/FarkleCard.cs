@@ -791,11 +791,8 @@ namespace ObleVia.Farkle
       private void RenderPlayfieldLayer(System.Drawing.Graphics gx)
       {
          Font    boldFont = FarkleTheme.Current.GetFont("BOLD");
-         Font    normalFont = FarkleTheme.Current.GetFont("NORMAL");
          Font    scoreFont = FarkleTheme.Current.GetFont("SCORE");
-         System.Drawing.Brush    whiteBrush = FarkleTheme.Current.GetBrush("WHITE");
          System.Drawing.Brush    blackBrush = FarkleTheme.Current.GetBrush("BLACK");
-         System.Drawing.Brush    redBrush = FarkleTheme.Current.GetBrush("SHADOW");
          System.Drawing.Brush    backgroundColor = FarkleTheme.Current.GetBrush("BACKGROUND");
 
          // fill the background
@@ -1053,13 +1050,8 @@ namespace ObleVia.Farkle
 
       protected override void RenderNextFrame(System.Drawing.Graphics gx)
       {
-         Font    boldFont = FarkleTheme.Current.GetFont("BOLD");
          Font    normalFont = FarkleTheme.Current.GetFont("NORMAL");
-         Font    scoreFont = FarkleTheme.Current.GetFont("SCORE");
-         System.Drawing.Brush    whiteBrush = FarkleTheme.Current.GetBrush("WHITE");
          System.Drawing.Brush    blackBrush = FarkleTheme.Current.GetBrush("BLACK");
-         System.Drawing.Brush    redBrush = FarkleTheme.Current.GetBrush("SHADOW");
-         System.Drawing.Brush    backgroundColor = FarkleTheme.Current.GetBrush("BACKGROUND");
          EgImage highlightSlotImage;
          EgImage highlightButtonImage;
          EgImage highlightNewGameImage;
