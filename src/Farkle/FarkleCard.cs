@@ -328,10 +328,10 @@ namespace ObleVia.Farkle
                   }
                }
 
-               DieSprite lastSprite = this.DieSpriteWithSlotNum(lastRollingIndex);
+               DieSprite lastRollingSprite = this.DieSpriteWithSlotNum(lastRollingIndex);
                // The empty state name is passed through as given. PostRollHandler decides between
                // a farkle and a normal turn only once the awaited die has finished.
-               this.delayedCallback.Reset(lastSprite, "", new SpriteStateDelayedCallback.DelayedCallbackDelegate(this.PostRollHandler), null);
+               this.delayedCallback.Reset(lastRollingSprite, "", new SpriteStateDelayedCallback.DelayedCallbackDelegate(this.PostRollHandler), null);
                break;
 
             case FarkleGameEvents.DieHeldStatusChanged:
@@ -793,10 +793,10 @@ namespace ObleVia.Farkle
          Font    boldFont = FarkleTheme.Current.GetFont("BOLD");
          Font    scoreFont = FarkleTheme.Current.GetFont("SCORE");
          System.Drawing.Brush    blackBrush = FarkleTheme.Current.GetBrush("BLACK");
-         System.Drawing.Brush    backgroundColor = FarkleTheme.Current.GetBrush("BACKGROUND");
+         System.Drawing.Brush    backgroundBrush = FarkleTheme.Current.GetBrush("BACKGROUND");
 
          // fill the background
-         gx.FillRectangle(backgroundColor, new Rectangle(0, 0, this.screen.Size.Width, this.screen.Size.Height));
+         gx.FillRectangle(backgroundBrush, new Rectangle(0, 0, this.screen.Size.Width, this.screen.Size.Height));
 
          gx.DrawImage(FarkleTheme.Current.GetImage("Background"), 0, 0);
 
@@ -1020,11 +1020,11 @@ namespace ObleVia.Farkle
             {
                this.waitingOnComputerPlayer = false;
                ComputerPlayer.Actions action;
-               byte useId;
+               byte dieID;
 
-               // useId is a die ID, not a position. The loop maps it to the current index because
+               // dieID is not a position: the loop maps it to the current index, because
                // sorting can reorder the dice.
-               ComputerPlayer.TakeTurn(this.engine, out action, out useId);
+               ComputerPlayer.TakeTurn(this.engine, out action, out dieID);
                switch( action )
                {
                   case ComputerPlayer.Actions.Roll:
@@ -1036,7 +1036,7 @@ namespace ObleVia.Farkle
                   case ComputerPlayer.Actions.Hold:
                      for ( byte i = 0; i < 6; i++ )
                      {
-                        if ( this.engine.Dice[i].ID == useId )
+                        if ( this.engine.Dice[i].ID == dieID )
                         {
                            this.engine.HoldDie(i);
                            break;

@@ -116,7 +116,7 @@ namespace ObleVia.Farkle
 			_savedScreenType = FarkleScreenInfo.screenType;
 			// The screen-type name is matched against the XML screenType attributes, such as
 			// Portrait.
-			string width = _savedScreenType.ToString();
+			string screenTypeName = _savedScreenType.ToString();
 
 			Assembly a = Assembly.GetExecutingAssembly();
 			Stream themeStream = a.GetManifestResourceStream(
@@ -137,7 +137,7 @@ namespace ObleVia.Farkle
 					XmlAttribute attr = n.Attributes[ "screenType" ];
 
 					// If we're only loading some stuff, check for screen type.
-					if ( ( attr == null ) || ( attr.Value == width ) )
+					if ( ( attr == null ) || ( attr.Value == screenTypeName ) )
 					{
 						Bitmap bmp = new Bitmap( a.GetManifestResourceStream(
 							n.Attributes[ "value" ].Value ) );
@@ -201,7 +201,7 @@ namespace ObleVia.Farkle
 
 					// The parent element must carry screenType; a rect under a parent without one
 					// throws here.
-					if ( attr.Value == width )
+					if ( attr.Value == screenTypeName )
 					{
 						string[] nums = n.Attributes[ "value" ].Value.Split( ',' );
 						// All four numbers are scaled, so "10,20,30,40" at multiplier 2 gives
@@ -234,7 +234,7 @@ namespace ObleVia.Farkle
 					XmlAttribute attr = n.ParentNode.Attributes[ "screenType" ];
 
 					// Same rule as rects: the parent must carry screenType or this throws.
-					if ( attr.Value == width )
+					if ( attr.Value == screenTypeName )
 					{
 						string[] nums = n.Attributes[ "value" ].Value.Split( ',' );
 						// "5,7" at multiplier 2 gives the point (10,14).
@@ -279,12 +279,12 @@ namespace ObleVia.Farkle
 					{
 						// This one has values specified as such:
 						// family,size,style
-						string[] nums = n.Attributes[ "value" ].Value.Split( ',' );
+						string[] fields = n.Attributes[ "value" ].Value.Split( ',' );
 						FontFamily ff;
 
 						// Any unrecognised family name falls back to the generic sans-serif
 						// family.
-						switch ( nums[ 0 ] )
+						switch ( fields[ 0 ] )
 						{
 							case "GenericMonospace":
 								ff = FontFamily.GenericMonospace;
@@ -302,7 +302,7 @@ namespace ObleVia.Farkle
 						FontStyle fs;
 
 						// Only one style per font; unknown names give Regular.
-						switch ( nums[ 2 ] )
+						switch ( fields[ 2 ] )
 						{
 							case "Bold":
 								fs = FontStyle.Bold;
@@ -326,7 +326,7 @@ namespace ObleVia.Farkle
 						}
 
 						// Font sizes are not multiplied by the resolution multiplier.
-						Font font = new Font( ff, float.Parse( nums[ 1 ] ),
+						Font font = new Font( ff, float.Parse( fields[ 1 ] ),
 						                      fs );
 						fonts.Add( n.Attributes[ "name" ].Value, font );
 					}

@@ -18,7 +18,7 @@ namespace ObleVia.Farkle
 			Y = ( hostHeight - img.Height ) / 2;
 		}
 
-		#region IEgSprite Members
+		#region ISprite Members
 
 		public override void Update( int ticks )
 		{
