@@ -42,8 +42,8 @@ namespace ObleVia.Farkle
 		{
 			get
 			{
-				// 0 to 6 covers all seven letters.
-				return Utility.Random.Next(0, 7);
+				// Any of the seven letters.
+				return Utility.Random.Next(0, faces.Length);
 			}
 		}
 

@@ -135,7 +135,7 @@ namespace ObleVia.Farkle
 			// 
 			// PLAYER_NAME, PLAYER_TYPE: one row for each of the four player slots
 			// 
-			for (int i = 0; i < 4; i++)
+			for (int i = 0; i < this.PLAYER_NAME.Length; i++)
 			{
 				this.PLAYER_NAME[i] = new System.Windows.Forms.TextBox();
 				this.PLAYER_NAME[i].Location = new System.Drawing.Point(8, 40 + 28 * i);
