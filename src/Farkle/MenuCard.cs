@@ -116,12 +116,6 @@ namespace ObleVia.Farkle
 			newGameSprite = new MenuNewGameButtonSprite();
 			helpSprite = new MenuHelpButtonSprite();
 
-			// This shuffled array is never read; the dice only receive staggered timings on later
-			// rolls.
-			int[] faceValues = {0, 1, 2, 3, 4, 5};
-
-			Utility.ShuffleArray(faceValues);
-
 			// Reset die IDs so they will alway appear the same
 			FarkleDie.ResetIDGenerator();
 
